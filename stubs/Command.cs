@@ -19,12 +19,6 @@ namespace RootPro.RootProCAD.Command
 
     public class CommandParameterChangedEventArgs : EventArgs
     {
-        internal CommandParameterChangedEventArgs(int parameterID)
-        {
-            this.ParameterID = parameterID;
-        }
-
-        public int ParameterID { get; }
     }
 
     public enum ParameterItemType
@@ -110,14 +104,14 @@ namespace RootPro.RootProCAD.Command
             if ((item.ShapeTypeFilter & (shape is LineShape ? ShapeTypeFilters.Line : ShapeTypeFilters.Circle)) == 0)
                 return false;
             item.Shape = new PickedShape(shape);
-            this.ParameterChanged?.Invoke(this, new CommandParameterChangedEventArgs(id));
+            this.ParameterChanged?.Invoke(this, new CommandParameterChangedEventArgs());
             return true;
         }
 
         public void InputInteger(int id, int value)
         {
             ((IntegerParameterItem)this.GetParameterItemByID(id)).Value = value;
-            this.ParameterChanged?.Invoke(this, new CommandParameterChangedEventArgs(id));
+            this.ParameterChanged?.Invoke(this, new CommandParameterChangedEventArgs());
         }
 
         internal void OnBegin()

@@ -80,9 +80,6 @@ namespace RCAddInAllocationCS
             Document doc = this.ActiveDocument;
 
             Command cmd = (Command)sender;
-            int id = e.ParameterID;
-
-            ParameterItem item = cmd.GetParameterItemByID(id);
 
             ShapeParameterItem shape1Item = (ShapeParameterItem)cmd.GetParameterItemByID(0);
             ShapeParameterItem shape2Item = (ShapeParameterItem)cmd.GetParameterItemByID(1);
@@ -143,8 +140,7 @@ namespace RCAddInAllocationCS
                         doc.UndoManager.EndUndoUnit();
 
                         // 経過時間を DebugView に表示する。
-                        long timeSpan = sw.ElapsedMilliseconds;
-                        Trace.WriteLine("処理時間 " + timeSpan + " (msec)");
+                        Trace.WriteLine("処理時間 " + sw.ElapsedMilliseconds + " (msec)");
                         Trace.Flush();
                     }
                 }
@@ -191,7 +187,7 @@ namespace RCAddInAllocationCS
                     double r = circle1.Radius + (circle2.Radius - circle1.Radius) * (i + 1) / dividCount;
                     // 図形を作成
                     Point2d center = Geometry.CreatePoint(x, y);
-                    CircleShape circle = drw.Shapes.AddCircle(center, r);
+                    drw.Shapes.AddCircle(center, r);
                 }
             }
             else if (tp.Name == "LineShapeClass")
@@ -233,7 +229,7 @@ namespace RCAddInAllocationCS
                     // 図形を作成
                     Point2d sPoint = Geometry.CreatePoint(x, y);
                     Point2d ePoint = Geometry.CreatePoint(x_e, y_e);
-                    LineShape line = drw.Shapes.AddLine(sPoint, ePoint);
+                    drw.Shapes.AddLine(sPoint, ePoint);
                 }
 
 
